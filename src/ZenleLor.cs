@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ZenleLor
+{
+    public static void Quit()
+    {
+        Application.Quit();
+    }
+}
