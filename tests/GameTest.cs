@@ -27,9 +27,9 @@ public abstract class GameTest
         foreach (var command in commands) Program.Command(command);
     }
 
-    /// <summary>Swipes from the cell (x, y) toward (dx, dy) in screen points, then waits a second.</summary>
+    /// <summary>Swipes from the cell (x, y) toward (dx, dy) in screen points, then waits half a second.</summary>
     protected static void Swipe(int x, int y, int dx, int dy) =>
-        Play($"down {500 + 100 * x} {500 + 100 * y}", $"up {500 + 100 * (x + dx)} {500 + 100 * (y + dy)}", "wait 1");
+        Play($"down {500 + 100 * x} {500 + 100 * y}", $"up {500 + 100 * (x + dx)} {500 + 100 * (y + dy)}", "wait 0.5");
 
     protected static Control Piece(int index) => Sandwitch_items.instance.items[index].GetComponent<Control>();
 }

@@ -1,0 +1,63 @@
+using UnityEngine;
+using Xunit;
+
+public class PlayTests : GameTest
+{
+    static void AssertAt(Control piece, float x, float y, float z)
+    {
+        var p = piece.transform.position;
+        Assert.Equal((x, y, z), (MathF.Round(p.x, 3), MathF.Round(p.y, 3), MathF.Round(p.z, 3)));
+    }
+
+    // J3, J4: a single piece folds onto its neighbour, then that stack folds onto the next one;
+    // the stacks merge and bread at both ends completes the sandwich.
+    [Theory]
+    [InlineData(1, 0)]
+    [InlineData(-1, 0)]
+    [InlineData(0, 1)]
+    [InlineData(0, -1)]
+    public void FoldsAPieceThenItsStackOntoTheNeighbour(int dx, int dy)
+    {
+        Start("Ham:0,0", $"Bread:{dx},{dy}", $"Bread:{2 * dx},{2 * dy}");
+        var (ham, first, last) = (Piece(0), Piece(1), Piece(2));
+
+        Swipe(0, 0, dx, dy);
+        AssertAt(ham, dx, dy, -0.2f);
+        Assert.Contains("Particles: Ham fold", Engine.log);
+
+        Swipe(dx, dy, dx, dy);
+        AssertAt(ham, 2 * dx, 2 * dy, -0.2f);
+        AssertAt(first, 2 * dx, 2 * dy, -0.4f);
+        Assert.Equal(2, Engine.log.Count(l => l == "Sound: foodSwipeCompressed"));
+        Assert.All(new[] { ham, first, last }, p => Assert.Same(last.halfSW, p.halfSW));
+        Assert.All(new[] { ham, first, last }, p => Assert.Same(last, p.groundPiece));
+        Assert.Equal(2, last.noPiecesOnTop);
+        Assert.Contains("Sandwitch Completed", Engine.log);
+        Assert.False(Sandwitch_items.instance.gameOver);
+        Engine.Run(2);
+        Assert.True(Sandwitch_items.instance.gameOver);
+    }
+
+    // J3: a diagonal swipe and a swipe toward an empty cell do nothing; the next swipe works.
+    [Fact]
+    public void DiagonalOrEmptySwipeChangesNothing()
+    {
+        Start("Bread:0,0", "Bread:1,0");
+        Swipe(0, 0, 1, 1);
+        Swipe(0, 0, 0, 1);
+        AssertAt(Piece(0), 0, 0, 0);
+        Assert.DoesNotContain("Sound: foodSwipeCompressed", Engine.log);
+        Swipe(0, 0, 1, 0);
+        AssertAt(Piece(0), 1, 0, -0.2f);
+    }
+
+    // J4: a stack with another piece at an end fails.
+    [Fact]
+    public void StackWithoutBreadAtAnEndFails()
+    {
+        Start("Bread:0,0", "Ham:1,0");
+        Swipe(1, 0, -1, 0);
+        Assert.Contains("TJApp.ShowToast 游戏失败", Engine.log);
+        Assert.DoesNotContain("Sandwitch Completed", Engine.log);
+    }
+}
