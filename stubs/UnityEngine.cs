@@ -360,8 +360,6 @@ namespace UnityEngine
             var m = MathF.Sqrt(x * x + y * y + z * z);
             this = m > 1e-5f ? this * (1 / m) : zero;
         }
-
-        public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
     }
 
     /// <summary>Left-handed like Unity's: Euler(0,90,0) turns +z into +x; Euler order z, x, y.</summary>
