@@ -81,7 +81,7 @@ public static class Program
             var piece = new GameObject(name) { tag = "item" };
             piece.transform.position = new Vector3(float.Parse(at[0]), float.Parse(at[1]), -2);
             piece.AddComponent<BoxCollider>().size = new Vector3(0.9f, 0.9f, 0.3f);
-            Child(piece, "mesh").AddComponent<MeshFilter>().mesh = items.differentPieces[Math.Max(0, Array.IndexOf(foods, name == "Onion" ? "Tomato" : name))].parts[0];
+            Child(piece, "mesh").AddComponent<MeshFilter>().mesh = items.differentPieces[Array.IndexOf(foods, name == "Onion" ? "Tomato" : name)].parts[0];
             var effects = Child(piece, "Effects").AddComponent<Effects>();
             effects.eatParticles = Child(effects.gameObject, name + " eat");
             effects.eatParticles.AddComponent<ParticleSystem>();

@@ -5,7 +5,7 @@ using Object = UnityEngine.Object;
 
 namespace DG.Tweening
 {
-    public enum Ease { OutQuad, Linear, OutBack }
+    public enum Ease { Linear, OutBack }
 
     public class Tweener
     {
@@ -48,7 +48,7 @@ namespace DG.Tweening
             }
             elapsed += Time.deltaTime;
             float t = Math.Min(1, elapsed / duration), u = t - 1;
-            apply(t == 1 ? 1 : ease == Ease.Linear ? t : ease == Ease.OutBack ? 1 + 2.70158f * u * u * u + 1.70158f * u * u : t * (2 - t));
+            apply(t < 1 && ease == Ease.OutBack ? 1 + 2.70158f * u * u * u + 1.70158f * u * u : t);
             if (t < 1) return true;
             onComplete?.Invoke();
             return false;

@@ -89,12 +89,12 @@ namespace UnityEngine
 
         static bool Live(Behaviour b) => b && b.enabled && b.gameObject.activeInHierarchy;
 
-        internal static IEnumerable<BoxCollider> Colliders() => objects.Where(g => g.activeInHierarchy)
+        internal static List<BoxCollider> Colliders() => objects.Where(g => g.activeInHierarchy)
             .SelectMany(g => g.components).OfType<BoxCollider>().Where(c => c.enabled).ToList();
 
         static void Triggers()
         {
-            var cs = Colliders().ToList();
+            var cs = Colliders();
             var now = new HashSet<(BoxCollider, BoxCollider)>();
             for (int i = 0; i < cs.Count; i++)
                 for (int j = i + 1; j < cs.Count; j++)
