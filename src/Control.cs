@@ -109,10 +109,9 @@ public class Control : MonoBehaviour
         // ground piece.
         if (onGround && halfSW.Count == 1)
         {
-            gameObject.AddComponent<CollisionData>();
-
             if (rightHitObj.onGround == true)
             {
+                gameObject.AddComponent<CollisionData>();
                 GameObject temp = new GameObject();
                 // Lift by one tenth per piece already there: a neighbour with 2 on top gives
                 // zStack 0.3.
@@ -133,6 +132,8 @@ public class Control : MonoBehaviour
                  });
                 yield return null;
             }
+            else
+                TurnCancelled();
         }
         else if (groundPiece.rightHitObj.onGround)
         {
@@ -162,8 +163,6 @@ public class Control : MonoBehaviour
                 }
                 halfSW[i].transform.parent = temp.transform;
             }
-            // If the target check fails, neither branch runs and the locks set above are not
-            // released.
             ob.AddComponent<CollisionData>();
             temp.transform.DORotate(new Vector3(0, -180, 0), 0.25f).SetEase(Ease.Linear).OnComplete(() =>
             {
@@ -171,6 +170,8 @@ public class Control : MonoBehaviour
             });
             yield return null;
         }
+        else
+            TurnCancelled();
     }
 
     IEnumerator SwippedLeft()
@@ -180,10 +181,9 @@ public class Control : MonoBehaviour
         boxCollider.enabled = false;
         if (onGround && halfSW.Count == 1)
         {
-            gameObject.AddComponent<CollisionData>();
-
             if (leftHitObj.onGround == true)
             {
+                gameObject.AddComponent<CollisionData>();
                 GameObject temp = new GameObject();
                 float zStack = (leftHitObj.noPiecesOnTop + 1) / 10f;
                 Vector3 newPosition = rotatableObj.transform.position + new Vector3(-0.5f, 0, -zStack);
@@ -201,6 +201,8 @@ public class Control : MonoBehaviour
                  });
                 yield return null;
             }
+            else
+                TurnCancelled();
         }
         else if (groundPiece.leftHitObj.onGround)
         {
@@ -233,6 +235,8 @@ public class Control : MonoBehaviour
             });
             yield return null;
         }
+        else
+            TurnCancelled();
     }
     IEnumerator SwippedForward()
     {
@@ -241,10 +245,9 @@ public class Control : MonoBehaviour
         boxCollider.enabled = false;
         if (onGround && halfSW.Count == 1)
         {
-            gameObject.AddComponent<CollisionData>();
-
             if (forwardHitObj.onGround == true)
             {
+                gameObject.AddComponent<CollisionData>();
                 GameObject temp = new GameObject();
                 float zStack = (forwardHitObj.noPiecesOnTop + 1) / 10f;
                 Vector3 newPosition = rotatableObj.transform.position + new Vector3(0, 0.5f, -zStack);
@@ -262,6 +265,8 @@ public class Control : MonoBehaviour
                  });
                 yield return null;
             }
+            else
+                TurnCancelled();
         }
         else if (groundPiece.forwardHitObj.onGround)
         {
@@ -295,6 +300,8 @@ public class Control : MonoBehaviour
             });
             yield return null;
         }
+        else
+            TurnCancelled();
     }
 
     IEnumerator SwippedBackWard()
@@ -304,10 +311,9 @@ public class Control : MonoBehaviour
         boxCollider.enabled = false;
         if (onGround && halfSW.Count == 1)
         {
-            gameObject.AddComponent<CollisionData>();
-
             if (backwardHitObj.onGround == true)
             {
+                gameObject.AddComponent<CollisionData>();
                 GameObject temp = new GameObject();
                 float zStack = (backwardHitObj.noPiecesOnTop + 1) / 10f;
 
@@ -325,6 +331,8 @@ public class Control : MonoBehaviour
                  });
                 yield return null;
             }
+            else
+                TurnCancelled();
         }
         else if (groundPiece.backwardHitObj.onGround)
         {
@@ -356,6 +364,8 @@ public class Control : MonoBehaviour
             });
             yield return null;
         }
+        else
+            TurnCancelled();
     }
 
     /// <summary>
@@ -373,6 +383,15 @@ public class Control : MonoBehaviour
         transform.GetComponentInChildren<Effects>().foldParticles.GetComponent<ParticleSystem>().Play();
         temp.transform.DetachChildren();
         Destroy(temp);
+    }
+    /// <summary>
+    /// Releases the locks and the collider when the swipe's target is not on the ground.
+    /// </summary>
+    void TurnCancelled()
+    {
+        reset();
+        readyTurn = true;
+        sandwitch_Items.readyTurn = true;
     }
     IEnumerator Rotate(GameObject temp, Vector3 pos, float duration = 1)
     {

@@ -51,6 +51,20 @@ public class PlayTests : GameTest
         AssertAt(Piece(0), 1, 0, -0.2f);
     }
 
+    // J3: a swipe that ends in the frame a fold lands, while the stack there is off the ground,
+    // does nothing, and the next swipe still works.
+    [Fact]
+    public void SwipeOntoAStackAsItLandsLeavesTheNextSwipeWorking()
+    {
+        Start("Ham:0,0", "Bread:1,0", "Bread:2,0");
+        Play("down 500 500", "up 600 500", "down 700 500");
+        while (!Engine.log.Contains("Sound: foodSwipeCompressed")) Engine.Frame();
+        Play("up 600 500", "wait 0.5");
+        AssertAt(Piece(2), 2, 0, 0);
+        Swipe(2, 0, -1, 0);
+        Assert.Contains("Sandwitch Completed", Engine.log);
+    }
+
     // J4: a stack with another piece at an end fails.
     [Fact]
     public void StackWithoutBreadAtAnEndFails()
