@@ -23,7 +23,9 @@ public class CollisionData : MonoBehaviour
     {
         Debug.Log("this:" + this.gameObject.name + " other" + other.name);
 
-        if (other.tag.Equals("item"))
+        // Pieces already in this stack (its own, or the target's once merged) are skipped, so a
+        // landing merges and judges once.
+        if (other.tag.Equals("item") && !GetComponent<Control>().halfSW.Contains(other.GetComponent<Control>()))
         {
             // Order matters: the landed piece first takes the target's ground piece, then the
             // stacks are merged, then every member is pointed at the merged list.

@@ -30,6 +30,7 @@ public class Sandwitch_items : MonoBehaviour {
 	public GameObject ground ;
 	public SpriteRenderer nom;
 	int nomCount = 0;
+	Coroutine nomEffect;
 
 	void Awake()
 	{
@@ -61,7 +62,7 @@ public class Sandwitch_items : MonoBehaviour {
 		if (!gameOver) {
 			MyClickedOnMyObject ();
 			totalObj = items.Count;
-		} else if (gameOver  && nomCount <= 3) {
+		} else if (gameOver  && nomCount < 3) {
 			ContinuesRotation ();
 			// clickedonce blocks a second tap until Nom or Sandwitch_Off clears it.
 			if (Input.GetMouseButtonDown (0) && !clickedonce) {
@@ -208,14 +209,17 @@ public class Sandwitch_items : MonoBehaviour {
 		yield return new WaitForSeconds (0.1f);
 		Camera.main.fieldOfView = 60f;
 
-		StartCoroutine (NomEffect ());
+		if (nomEffect != null)
+			StopCoroutine (nomEffect);
+		nomEffect = StartCoroutine (NomEffect ());
 	}
 	/// <summary>
-	/// DOKill stops the previous fade and scale so a quick new bite restarts the popup at full
-	/// alpha and half scale.
+	/// The previous popup is stopped and its fade and scale killed, so a quick new bite restarts
+	/// the popup at full alpha and half scale.
 	/// </summary>
 	IEnumerator NomEffect(){
 		nom.DOKill ();
+		nom.transform.DOKill ();
 		nom.transform.position = new Vector3 (Random.Range(-0.5f, 0.5f), 6f, -1.5f);
 		nom.color = new Color (nom.color.r, nom.color.g, nom.color.b, 1f);
 		nom.transform.localScale = new Vector3 (0.5f, 0.5f, 0.5f);

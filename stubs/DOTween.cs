@@ -114,6 +114,6 @@ namespace DG.Tweening
             return k => s.color = new Color(s.color.r, s.color.g, s.color.b, from + (to - from) * k);
         });
 
-        public static void DOKill(this SpriteRenderer s) => tweens.RemoveAll(t => t.target == s);
+        public static void DOKill(this Component c) => tweens.RemoveAll(t => t.target == c);
     }
 }
