@@ -430,13 +430,13 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center, size = Vector3.one;
+        public Vector3 size = Vector3.one;
 
         /// <summary>World-aligned bounds of the turned box.</summary>
         internal (Vector3 min, Vector3 max) Bounds()
         {
             var r = transform.rotation;
-            var c = transform.position + r * center;
+            var c = transform.position;
             var (ax, ay, az) = (r * new Vector3(size.x / 2, 0, 0), r * new Vector3(0, size.y / 2, 0), r * new Vector3(0, 0, size.z / 2));
             var e = new Vector3(Math.Abs(ax.x) + Math.Abs(ay.x) + Math.Abs(az.x), Math.Abs(ax.y) + Math.Abs(ay.y) + Math.Abs(az.y),
                 Math.Abs(ax.z) + Math.Abs(ay.z) + Math.Abs(az.z));
@@ -447,7 +447,7 @@ namespace UnityEngine
         internal float? Hit(Ray ray)
         {
             var inverse = Quaternion.Inverse(transform.rotation);
-            var o = inverse * (ray.origin - transform.position) - center;
+            var o = inverse * (ray.origin - transform.position);
             var d = inverse * ray.direction;
             float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, hs = { size.x / 2, size.y / 2, size.z / 2 };
             float near = float.MinValue, far = float.MaxValue;
