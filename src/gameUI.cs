@@ -12,23 +12,23 @@ public class gameUI : MonoBehaviour
     public static gameUI instance;
     public GameObject levelComplete, inGame;
     public Text levelNo;
-    int CurrencyLevel = 1;
+    int CurrentLevel = 1;
     void Awake()
     {
         instance = this;
     }
     void Start()
     {
-        CurrencyLevel = PlayerPrefs.GetInt("level", 1);
-        levelNo.text = "关卡 " + CurrencyLevel;
+        CurrentLevel = PlayerPrefs.GetInt("level", 1);
+        levelNo.text = "关卡 " + CurrentLevel;
         inGame.transform.Find("Pause").gameObject.SetActive(false);
-        Ads.LevelStart("Level" + CurrencyLevel);
+        Ads.LevelStart("Level" + CurrentLevel);
         SkipCanvas.ins.ShowBtnGO();
     }
 
     public void LevelComplete()
     {
-        Ads.LevelFinish("Level" + CurrencyLevel);
+        Ads.LevelFinish("Level" + CurrentLevel);
         inGame.SetActive(false);
         levelComplete.SetActive(true);
 
@@ -38,7 +38,7 @@ public class gameUI : MonoBehaviour
         // Interstitial shows only on levels divisible by InsertInterval: 3, 6, 9.
         if (Ads.ins.HasAds)
         {
-            if (CurrencyLevel % ConstValue.InsertInterval == 0)
+            if (CurrentLevel % ConstValue.InsertInterval == 0)
                 Ads.ins.ShowNormal();
         }
     }
@@ -56,7 +56,7 @@ public class gameUI : MonoBehaviour
         // Disables the pressed button so a double tap cannot advance twice.
         EventSystem.current.currentSelectedGameObject.GetComponent<Button>().enabled = false;
 
-        var level = CurrencyLevel + 1;
+        var level = CurrentLevel + 1;
         PlayerPrefs.SetInt("level", level);
 
         // Wraps onto scenes 1..60: level 60 maps to 60 rather than 0, and 61 maps to 1.
@@ -70,7 +70,7 @@ public class gameUI : MonoBehaviour
     {
         SoundControl.Instance.PlaySound(SoundType.Button.ToString(), 1);
 
-        var level = CurrencyLevel + 1;
+        var level = CurrentLevel + 1;
         PlayerPrefs.SetInt("level", level);
 
         level = level % ConstValue.TotleLevel;
@@ -83,7 +83,7 @@ public class gameUI : MonoBehaviour
     public void Restart()
     {
         // Restart is reported as a level failure.
-        Ads.LevelFail("Level" + CurrencyLevel);
+        Ads.LevelFail("Level" + CurrentLevel);
         SoundControl.Instance.PlaySound(SoundType.Button.ToString(), 1);
         SceneManager.LoadScene(SceneManager.GetActiveScene().name);
     }
