@@ -30,7 +30,7 @@ public class SoundControl : MonoBehaviour {
 	/// callback runs.
 	/// </summary>
 	public void PlaySound (string s, float _pitch = 1) {
-		ResourceManager.LoadRes (UtilTools.StringBuilder("Sounds/", s), (object[] args) => {
+		ResourceManager.LoadRes (UtilTools.StringBuilder(ResourceDefine.Sounds, s), (object[] args) => {
 			AudioClip clip = args [0] as AudioClip;
 			AudioSource source = gameObject.AddComponent<AudioSource> ();
 			audioSources.Add(source);
@@ -43,7 +43,7 @@ public class SoundControl : MonoBehaviour {
 	void Start(){
 	}
 	public void PlaySoundUI (string s, float _pitch = 1) {
-		ResourceManager.LoadRes (UtilTools.StringBuilder("Sounds/", s), (object[] args) => {
+		ResourceManager.LoadRes (UtilTools.StringBuilder(ResourceDefine.Sounds, s), (object[] args) => {
 			AudioClip clip = args [0] as AudioClip;
 			AudioSource source = gameObject.AddComponent<AudioSource> ();
 			audioSources.Add(source);
@@ -71,7 +71,7 @@ public class SoundControl : MonoBehaviour {
 		if (BG != null) {
 			StopBG ();
 		}
-		ResourceManager.LoadRes (UtilTools.StringBuilder("Sounds/", s), (object[] args) => {
+		ResourceManager.LoadRes (UtilTools.StringBuilder(ResourceDefine.Sounds, s), (object[] args) => {
 			AudioClip clip = args [0] as AudioClip;
 			BG = gameObject.AddComponent<AudioSource> ();
 			BG.loop = true;
@@ -104,7 +104,7 @@ public class SoundControl : MonoBehaviour {
 	}
 	public void PlaySoundWeatherBG (string s, float _pitch = 1) {
 		StopWeatherBG ();
-		ResourceManager.LoadRes (UtilTools.StringBuilder("Sounds/", s), (object[] args) => {
+		ResourceManager.LoadRes (UtilTools.StringBuilder(ResourceDefine.Sounds, s), (object[] args) => {
 			AudioClip clip = args [0] as AudioClip;
 			WeatherBG = gameObject.AddComponent<AudioSource> ();
 			WeatherBG.loop = true;
