@@ -5,7 +5,7 @@ using Xunit;
 
 public class EndTests : GameTest
 {
-    // J5: three taps eat the sandwich, then the level completes two seconds later.
+    // Three taps eat the sandwich, then the level completes two seconds later.
     [Fact]
     public void ThreeBitesThenLevelComplete()
     {
@@ -42,7 +42,7 @@ public class EndTests : GameTest
         Assert.True(gameUI.instance.levelComplete.activeSelf);
     }
 
-    // J6: the complete panel, and an interstitial every third level.
+    // The complete panel, and an interstitial every third level.
     [Theory]
     [InlineData(3, true)]
     [InlineData(2, false)]
@@ -60,7 +60,7 @@ public class EndTests : GameTest
         Assert.Equal(interstitial, Engine.log.Contains("TJAds.ShowNormal"));
     }
 
-    // J7: 下一关 saves the next level and loads its scene, wrapping past the last.
+    // 下一关 saves the next level and loads its scene, wrapping past the last.
     [Fact]
     public void NextLevelWrapsPastTheLast()
     {
@@ -75,7 +75,7 @@ public class EndTests : GameTest
         Assert.Equal("1", SceneManager.GetActiveScene().name);
     }
 
-    // J8: skip after a reward video; with no ad a toast and the level stays.
+    // Skip after a reward video; with no ad a toast and the level stays.
     [Theory]
     [InlineData(true, "2")]
     [InlineData(false, "1")]
@@ -88,7 +88,6 @@ public class EndTests : GameTest
         Assert.Equal(!rewardReady, Engine.log.Contains("TJApp.ShowToast 暂无广告"));
     }
 
-    // J9
     [Fact]
     public void RestartReportsFailureAndReloads()
     {
@@ -98,7 +97,7 @@ public class EndTests : GameTest
         Assert.Equal(2, Engine.log.Count(l => l == "Scene loaded: 1"));
     }
 
-    // J10: Escape quits and the program stops reading input.
+    // Escape quits and the program stops reading input.
     [Fact]
     public void EscapeQuits()
     {

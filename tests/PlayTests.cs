@@ -9,7 +9,7 @@ public class PlayTests : GameTest
         Assert.Equal((x, y, z), (MathF.Round(p.x, 3), MathF.Round(p.y, 3), MathF.Round(p.z, 3)));
     }
 
-    // J3, J4: a single piece folds onto its neighbour, then that stack folds onto the next one;
+    // A single piece folds onto its neighbour, then that stack folds onto the next one;
     // the stacks merge and bread at both ends completes the sandwich.
     [Theory]
     [InlineData(1, 0)]
@@ -38,7 +38,7 @@ public class PlayTests : GameTest
         Assert.True(Sandwitch_items.instance.gameOver);
     }
 
-    // J3: a diagonal swipe and a swipe toward an empty cell do nothing; the next swipe works.
+    // A diagonal swipe and a swipe toward an empty cell do nothing; the next swipe works.
     [Fact]
     public void DiagonalOrEmptySwipeChangesNothing()
     {
@@ -51,7 +51,7 @@ public class PlayTests : GameTest
         AssertAt(Piece(0), 1, 0, -0.2f);
     }
 
-    // J3: a swipe that ends in the frame a fold lands, while the stack there is off the ground,
+    // A swipe that ends in the frame a fold lands, while the stack there is off the ground,
     // does nothing, and the next swipe still works.
     [Fact]
     public void SwipeOntoAStackAsItLandsLeavesTheNextSwipeWorking()
@@ -65,7 +65,7 @@ public class PlayTests : GameTest
         Assert.Contains("Sandwitch Completed", Engine.log);
     }
 
-    // J4: a stack with another piece at an end fails.
+    // A stack with another piece at an end fails.
     [Fact]
     public void StackWithoutBreadAtAnEndFails()
     {

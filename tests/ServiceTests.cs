@@ -3,7 +3,7 @@ using Xunit;
 
 public class ServiceTests : GameTest
 {
-    // J11: HasAds from the channel tag, or from adOpen with gdt or ttad.
+    // HasAds from the channel tag, or from adOpen with gdt or ttad.
     [Theory]
     [InlineData(TJAds.Tag.channel, false, true)]
     [InlineData(TJAds.Tag.gdt, true, true)]
@@ -16,7 +16,7 @@ public class ServiceTests : GameTest
         Assert.Equal(hasAds, Ads.ins.HasAds);
     }
 
-    // J11: the first banner a second after start, then one every 30 s until RemoverBanner.
+    // The first banner a second after start, then one every 30 s until RemoverBanner.
     [Fact]
     public void BannersComeEveryThirtySecondsUntilRemoved()
     {
@@ -36,7 +36,7 @@ public class ServiceTests : GameTest
         Assert.Contains("TJAds.ShowNormal", Engine.log);
     }
 
-    // J12: unpaid calls only the failure callback (which may be missing); paid only the finish one.
+    // Unpaid calls only the failure callback (which may be missing); paid only the finish one.
     [Fact]
     public void PurchaseCallsBackByItsAnswer()
     {
@@ -50,7 +50,6 @@ public class ServiceTests : GameTest
         Assert.Equal((1, 1), (finished, failed));
     }
 
-    // J13
     [Fact]
     public void EventReachesAnalyticsWithTheValueAsKeyAndValue()
     {
@@ -59,7 +58,7 @@ public class ServiceTests : GameTest
         Assert.Contains("TJGsa.Event shop open=open", Engine.log);
     }
 
-    // J14: one-shots are removed once played (pitch shortens them) or stopped, every copy at once.
+    // One-shots are removed once played (pitch shortens them) or stopped, every copy at once.
     [Fact]
     public void OneShotSoundsAreRemovedWhenDone()
     {
@@ -77,7 +76,7 @@ public class ServiceTests : GameTest
         Assert.Null(sound.GetComponent<AudioSource>());
     }
 
-    // J14: one looping music source, replaced by the next, with its pitch; the weather sound likewise.
+    // One looping music source, replaced by the next, with its pitch; the weather sound likewise.
     [Fact]
     public void MusicKeepsOneLoopingSource()
     {
@@ -104,7 +103,7 @@ public class ServiceTests : GameTest
         Assert.Null(sound.GetComponent<AudioSource>());
     }
 
-    // J15: a callback only when the asset loads, and LoadGameObject only for a GameObject.
+    // A callback only when the asset loads, and LoadGameObject only for a GameObject.
     [Fact]
     public void ResourcesCallBackOnlyWhenTheAssetLoads()
     {

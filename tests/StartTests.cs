@@ -4,7 +4,7 @@ using Xunit;
 
 public class StartTests : GameTest
 {
-    // J1: the saved level, kept between 1 and TotleLevel, loads one second after start.
+    // The saved level, kept between 1 and TotleLevel, loads one second after start.
     [Theory]
     [InlineData(61, "1")]
     [InlineData(60, "60")]
@@ -18,7 +18,6 @@ public class StartTests : GameTest
         Assert.Equal(scene, SceneManager.GetActiveScene().name);
     }
 
-    // J2
     [Fact]
     public void LevelStartsWithThePiecesDroppedIn()
     {
