@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 
@@ -79,11 +78,9 @@ public class CollisionData : MonoBehaviour
 
     void CheckForLevelComplete(Collider other)
     {
-        List<Control> temp = other.GetComponent<Control>().halfSW;
         // Sorted by z; the ends of the sorted list are the bottom and top of the stack, and both
         // must be bread.
-        temp = temp.OrderBy(x => x.transform.position.z).ToList();
-        sandwitch_Items.completeSandwitch = temp;
+        sandwitch_Items.completeSandwitch = other.GetComponent<Control>().halfSW.OrderBy(x => x.transform.position.z).ToList();
 
         if (sandwitch_Items.completeSandwitch[0].name.Contains("Bread") &&
         sandwitch_Items.completeSandwitch[sandwitch_Items.completeSandwitch.Count - 1].name.Contains("Bread"))
