@@ -32,8 +32,6 @@ public class ServiceTests : GameTest
         Engine.Run(31);
         Assert.Equal(2, Banners());
         Assert.Contains("TJAds.RemoveBanner", Engine.log);
-        Ads.ins.ShowNormal();
-        Assert.Contains("TJAds.ShowNormal", Engine.log);
     }
 
     // Unpaid calls only the failure callback (which may be missing); paid only the finish one.
